@@ -169,6 +169,22 @@ public class DiscardButton : MonoBehaviour
         
     }
 
+    /// <summary>
+    /// Shows the video that frees a slot: an interstitial for the FSinsteadofRV cohort, as
+    /// CanWatchAdVideo decides, else a rewarded video.
+    /// </summary>
+    public void WatchRewardVideo()
+    {
+        if (Global.instance.enableVoodooAB && VoodooSauce.GetPlayerCohort() == "FSinsteadofRV")
+        {
+            VoodooSauce.ShowInterstitial(() => OnRewardedVideoFinished(true));
+        }
+        else
+        {
+            VoodooSauce.ShowRewardedVideo(OnRewardedVideoFinished);
+        }
+    }
+
     private void DebugVoodooRewardVideo() {
         if (Application.internetReachability == NetworkReachability.NotReachable)
         Debug.Log("RewardVideoIssue : Internet connectivity issue");

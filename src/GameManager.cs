@@ -1266,6 +1266,15 @@ public class GameManager : MonoBehaviour {
     }
 
     /// <summary>
+    /// The second chance panel's watch button: hides the panel and shows the rewarded video.
+    /// </summary>
+    public void WatchSecondChanceVideo()
+    {
+        ShowSecondChanceUI(false);
+        VoodooSauce.ShowRewardedVideo(OnSecondChanceVideoClosed);
+    }
+
+    /// <summary>
     /// Called when the second chance rewarded video closes
     /// </summary>
     /// <param name="watchedFullVideo">Whether the video was watched to the end</param>
@@ -1563,6 +1572,9 @@ public class GameManager : MonoBehaviour {
             for (int i = 0; i < defaultSlots.Length; i++)
             {
                 slots[i] = defaultSlots[i];
+                // The root's box went off when a card was put on it; LoadCards turns it off again
+                // where the column is not empty.
+                slots[i].GetComponent<Card>().ReactivateBox();
             }
 
             // load data into first undo object

@@ -73,7 +73,7 @@ public class HandleTextFile
         // Every branch ends with a slash because callers append the file name directly.
         if (Application.isEditor)
         {
-            return "file://" + Application.persistentDataPath + "/";
+            return Application.persistentDataPath + "/";
         }
 
         if (Application.platform == RuntimePlatform.WebGLPlayer)
@@ -87,6 +87,6 @@ public class HandleTextFile
             return Application.persistentDataPath + "/";
         }
 
-        return "file://" + Application.persistentDataPath + "/";
+        return Application.persistentDataPath + "/";
     }
 }

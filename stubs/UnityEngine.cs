@@ -80,10 +80,10 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (value == active) return;
-            bool wasLive = Live;
+            List<GameObject> wasLive = transform.Hierarchy().Where(g => g.Live).ToList();
             active = value;
-            if (!wasLive && Live) EngineHost.OnWentLive(this);
-            else if (wasLive && !Live) EngineHost.OnWentDark(this);
+            if (value) EngineHost.OnWentLive(this);
+            else EngineHost.OnWentDark(wasLive);
         }
 
         public T AddComponent<T>() where T : Component
@@ -316,9 +316,9 @@ namespace UnityEngine
                 }
         }
 
-        internal static void OnWentDark(GameObject go)
+        internal static void OnWentDark(List<GameObject> wereLive)
         {
-            foreach (GameObject g in go.transform.Hierarchy())
+            foreach (GameObject g in wereLive)
                 foreach (Component c in g.components.ToList())
                     if (c.awoken && c is Behaviour b && b.enabled) Send(c, "OnDisable");
         }
@@ -459,7 +459,7 @@ namespace UnityEngine
             }
             GameObject go = (GameObject)obj;
             List<GameObject> all = go.transform.Hierarchy().ToList();
-            if (go.Live) OnWentDark(go);
+            OnWentDark(all.Where(g => g.Live).ToList());
             foreach (GameObject g in all)
                 foreach (Component comp in g.components.ToList())
                     if (comp.awoken) Send(comp, "OnDestroy");

@@ -151,12 +151,13 @@ public class JobTests : GameTest
     [Fact]
     public void PausingSavesAndTheNextStartResumes()
     {
-        Board(",2,3", new[] { ",4" }, s => { s.CurrentLevel = 3; s.XPCount = 20; s.PowerupPoints = 30; s.UndoCount = 1; });
+        Board(",2,3", new[] { ",4" }, s => { s.score = 30; s.CurrentLevel = 3; s.XPCount = 20; s.PowerupPoints = 30; s.UndoCount = 1; });
         Start();
         Do("drag deck column 2", "drag deck discard", "drag deck column 2", "pause");
         string deck = Deck.GetCards();
         string column2 = Column(2);
         Start();
+        Assert.Equal("30", Game.scoreText[0].text);
         Assert.Equal(",4", Column(1));
         Assert.Equal(column2, Column(2));
         Assert.Equal(deck, Deck.GetCards());

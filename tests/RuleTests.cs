@@ -41,7 +41,7 @@ public class RuleTests : GameTest
     [Theory]
     [InlineData(9, 7, 8)]
     [InlineData(12, 7, 9)]
-    [InlineData(5, 1, 3)]
+    [InlineData(5, 1, 8)]
     public void EveryFourthPlayDealsAHighCardInTheRange(int highest, int min, int max)
     {
         Start();
@@ -51,7 +51,7 @@ public class RuleTests : GameTest
             Game.hCCounter = 3;
             Game.PlayCardSpawnCheck(Deck);
             int value = int.Parse(Deck.GetCards().Split(',').Last());
-            Assert.InRange(value, min, highest == 5 ? 8 : max);
+            Assert.InRange(value, min, max);
         }
         Assert.Equal(0, Game.hCCounter);
     }

@@ -39,10 +39,14 @@ public static class GameHost
     public static void Command(string line)
     {
         string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if ((w[0] == "drag" || w[0] == "tap" && w[1] == "discard") && GameManager.instance == null)
+        {
+            Console.WriteLine("no game to play");
+            return;
+        }
         switch (w[0])
         {
             case "drag":
-                if (GameManager.instance == null) { Console.WriteLine("no game to play"); return; }
                 Drag(w[2] == "discard" ? Object.FindObjectOfType<DiscardButton>().transform.position
                     : GameManager.instance.slots[int.Parse(w[3]) - 1].position);
                 break;

@@ -85,14 +85,13 @@ namespace UnityEngine
         static JsonNode Write(object value, Type t)
         {
             if (t.IsEnum) return JsonValue.Create(Convert.ToInt32(value));
-            if (IsPlain(t)) return JsonSerializer.SerializeToNode(value ?? "", t == typeof(string) ? typeof(string) : t);
+            if (IsPlain(t)) return JsonSerializer.SerializeToNode(value ?? "", t);
+            if (value == null) value = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t);
             if (value is IList list)
             {
                 Type item = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
                 return new JsonArray(list.Cast<object>().Select(v => Write(v, item)).ToArray());
             }
-            if (value == null) value = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t);
-            if (value is IList) return Write(value, t);
             JsonObject obj = new JsonObject();
             foreach (FieldInfo f in EngineHost.Fields(t).Where(IsSerialized))
                 if (!typeof(Object).IsAssignableFrom(f.FieldType)) obj[f.Name] = Write(f.GetValue(value), f.FieldType);

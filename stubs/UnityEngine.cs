@@ -292,9 +292,10 @@ namespace UnityEngine
             return objects.Where(g => g.Live).SelectMany(g => g.components).ToList();
         }
 
+        /// <summary>A new component wakes at once, or once the builder is done; inactive ones wake when they go live.</summary>
         internal static void Added(Component c)
         {
-            if (building || !c.gameObject.Live) awaiting.Add(c);
+            if (building) awaiting.Add(c);
             else Wake(c);
         }
 
@@ -415,10 +416,8 @@ namespace UnityEngine
             root.name = original.name + "(Clone)";
             root.transform.parentTransform = null;
             root.transform.position = position;
-            if (root.Live)
-                foreach (GameObject g in root.transform.Hierarchy().ToList())
-                    foreach (Component c in g.components.ToList())
-                        if (building) awaiting.Add(c); else Wake(c);
+            foreach (GameObject g in root.transform.Hierarchy().ToList())
+                foreach (Component c in g.components.ToList()) Added(c);
             return root;
         }
 
@@ -472,11 +471,16 @@ namespace UnityEngine
             if (!(go.transform.parent is null)) go.transform.parent.children.Remove(go.transform);
         }
 
+        static List<Pending> TakeDue(List<Pending> pending)
+        {
+            List<Pending> due = pending.Where(p => p.at <= Time.time + 1e-5f).ToList();
+            pending.RemoveAll(p => due.Contains(p));
+            return due;
+        }
+
         static void ProcessDestroys()
         {
-            List<Pending> due = destroys.Where(d => d.at <= Time.time + 1e-5f).ToList();
-            destroys.RemoveAll(d => due.Contains(d));
-            foreach (Pending d in due) DestroyNow(d.target);
+            foreach (Pending d in TakeDue(destroys)) DestroyNow(d.target);
         }
 
         internal static void Step(Coroutine c)
@@ -506,9 +510,7 @@ namespace UnityEngine
 
         static void RunInvokes()
         {
-            List<Pending> due = invokes.Where(i => i.at <= Time.time + 1e-5f).ToList();
-            invokes.RemoveAll(i => due.Contains(i));
-            foreach (Pending i in due)
+            foreach (Pending i in TakeDue(invokes))
                 if (!i.target.destroyed) Send((Component)i.target, i.method);
         }
 
@@ -534,7 +536,7 @@ namespace UnityEngine
                     Send(m, "Update");
             StepCoroutines(false);
             RunInvokes();
-            foreach (Animator a in LiveComponents().OfType<Animator>().ToList()) a.Advance();
+            foreach (Animator a in LiveComponents().OfType<Animator>()) a.Advance();
             Physics2D.SendCollisions();
             ProcessDestroys();
             StepCoroutines(true);

@@ -44,6 +44,16 @@ public abstract class GameTest : IDisposable
     protected static void Do(params string[] commands) { foreach (string c in commands) GameHost.Command(c); }
     protected void Start(bool desktop = false) { GameHost.Start(dir, desktop, 7); }
 
+    /// <summary>Loads the game scene again through LevelManager, as retry does.</summary>
+    protected static void LoadGameScene(int times)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            Game.LvlMan.LoadGame();
+            Do("wait 1");
+        }
+    }
+
     /// <summary>A board to start from: the deck, then columns; every card Normal unless edited.</summary>
     protected void Board(string deck, string[] columns = null, Action<MainSave> edit = null)
     {

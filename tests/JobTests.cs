@@ -227,12 +227,9 @@ public class JobTests : GameTest
     public void EveryFourthLoadOfTheGameSceneShowsAnInterstitial()
     {
         Start();
-        for (int load = 2; load <= 4; load++)
-        {
-            Assert.DoesNotContain("[ad] interstitial", Output);
-            Game.LvlMan.LoadGame();
-            Do("wait 1");
-        }
+        LoadGameScene(2);
+        Assert.DoesNotContain("[ad] interstitial", Output);
+        LoadGameScene(1);
         Assert.Contains("GameRelaunch Ad Showing", Output);
         Assert.Contains("[ad] interstitial", Output);
     }
@@ -347,11 +344,7 @@ public class JobTests : GameTest
         Do("tap menu", "tap purchase");
         Assert.Contains("[store] purchase remove_ads: not paid", Output);
         Global.instance.IAP.OnPurchaseComplete("remove_ads");
-        for (int load = 2; load <= 4; load++)
-        {
-            Game.LvlMan.LoadGame();
-            Do("wait 1");
-        }
+        LoadGameScene(3);
         Assert.Contains("GameRelaunch Ad Showing", Output);
         Assert.DoesNotContain("[ad] interstitial", Output);
     }
@@ -392,8 +385,7 @@ public class JobTests : GameTest
         Screen.width = width;
         Screen.height = height;
         SystemInfo.deviceModel = model;
-        Game.LvlMan.LoadGame();
-        Do("wait 1");
+        LoadGameScene(1);
         Assert.Equal(scene, SceneManager.GetActiveScene().name);
         Assert.Single(Object.FindObjectsOfType<GameManager>());
     }

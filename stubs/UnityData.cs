@@ -63,9 +63,10 @@ namespace UnityEngine
 
         public static string ToJson(object obj) { return obj == null ? "" : Write(obj, obj.GetType()).ToJsonString(); }
 
+        /// <summary>Null for a null or empty text, as the engine documents.</summary>
         public static T FromJson<T>(string json)
         {
-            if (string.IsNullOrWhiteSpace(json)) throw new ArgumentException("JSON parse error: The document is empty.");
+            if (string.IsNullOrEmpty(json)) return default(T);
             JsonNode node;
             try { node = JsonNode.Parse(json); }
             catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message); }

@@ -151,15 +151,15 @@ public class JobTests : GameTest
     [Fact]
     public void PausingSavesAndTheNextStartResumes()
     {
-        Board(",2,3", new[] { ",4" }, s => { s.score = 30; s.CurrentLevel = 3; s.XPCount = 20; s.PowerupPoints = 30; s.UndoCount = 1; });
+        Board(",2,3", new[] { ",4" }, s => { s.score = 30; s.CurrentLevel = 3; s.XPCount = 20; s.PowerupPoints = 30; s.UndoCount = 1; s.discard = 1; });
         Start();
-        Do("drag deck column 2", "drag deck discard", "drag deck column 2", "pause");
+        // One play, so only one undo snapshot is saved.
+        Do("drag deck column 2", "pause");
         string deck = Deck.GetCards();
-        string column2 = Column(2);
         Start();
         Assert.Equal("30", Game.scoreText[0].text);
         Assert.Equal(",4", Column(1));
-        Assert.Equal(column2, Column(2));
+        Assert.Equal(",2", Column(2));
         Assert.Equal(deck, Deck.GetCards());
         Assert.Equal(3, Game.lvlSys.CurrentLevel);
         Assert.Equal(20, Game.lvlSys.XPCount);
@@ -167,7 +167,8 @@ public class JobTests : GameTest
         Assert.Equal(1, Discard.GetCount());
         Assert.Equal(1, Game.GetAvailableUndo());
         Do("tap undo");
-        Assert.Equal(",2", Column(2));
+        Assert.Equal("", Column(2));
+        Assert.Equal(",2,3", Deck.GetCards());
     }
 
     [Fact]

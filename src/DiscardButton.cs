@@ -27,6 +27,7 @@ public class DiscardButton : MonoBehaviour
       [Tooltip("Amount of time, in seconds, before the player can press the discard button again. WARNING: DO NOT PUT BELOW 0.5")]
     public float discardTime = 1f;
     bool discardable = true;
+    public bool IsDiscardable { get => discardable; }
     public float networkCheckTimer = 1f;
     private float _networkCheckTimer;
     public bool limitRewardVideo = true;

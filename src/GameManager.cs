@@ -167,6 +167,10 @@ public class GameManager : MonoBehaviour {
         deckCardSlot = FindObjectsOfType<Deck>();
         discardB = FindObjectOfType<DiscardButton>();
 
+        // highestValue is static, so it is reset here, before the deal, to stop the previous
+        // game's value from skewing the spawn odds.
+        highestValue = 1;
+
         if (SaveGameSystem.DoesSaveGameExist("MainSave"))
         {
             MainSave loadedData = SaveGameSystem.LoadGame("MainSave") as MainSave;
@@ -293,10 +297,6 @@ public class GameManager : MonoBehaviour {
         }
         highScore = PlayerPrefsManager.GetHighScore();
         UpdateScore();
-
-        // highestValue is static, so it is reset here to stop the previous game's value from
-        // skewing the spawn odds.
-        highestValue = 1;
 
         if (Global.gameRelaunch > gameRelaunchAdLimit)
         {
@@ -510,8 +510,8 @@ public class GameManager : MonoBehaviour {
                         bool CheckMergeCard = false;
                         if (results[0].tag == "Discard")
                         {
-                            // discard if card counter is zero, reset card
-                            if (results[0].gameObject.GetComponent<DiscardButton>().IsDeplete())
+                            // refused while the pile is full or its cooldown runs: reset card
+                            if (results[0].gameObject.GetComponent<DiscardButton>().IsDeplete() || !results[0].gameObject.GetComponent<DiscardButton>().IsDiscardable)
                             {
                                 lockCard = false;
                                 CheckMergeCard = true;
@@ -617,7 +617,7 @@ public class GameManager : MonoBehaviour {
                                     ChangeScore(-targetScript.TrueValue());
                                 }
                             }
-                            else if (!targetScript.activated)
+                            else if (!targetScript.activated && !IsSpawnDeckAnimating)
                             {
                                 isDragging = true;
                                 targetShape = targetScript.transform;
@@ -719,8 +719,8 @@ public class GameManager : MonoBehaviour {
                                 bool CheckMergeCard = false;
                                 if (results[0].tag == "Discard")
                                 {
-                                    // discard if card counter is zero, reset card
-                                    if (results[0].gameObject.GetComponent<DiscardButton>().IsDeplete())
+                                    // refused while the pile is full or its cooldown runs: reset card
+                                    if (results[0].gameObject.GetComponent<DiscardButton>().IsDeplete() || !results[0].gameObject.GetComponent<DiscardButton>().IsDiscardable)
                                     {
                                         lockCard = false;
                                         CheckMergeCard = true;

@@ -30,10 +30,21 @@ public class JobTests : GameTest
     {
         Board(",2,3", new[] { ",4" });
         Start(desktop);
-        Do("drag deck column 1");
+        Vector3 to = OnScreen(Game.slots[0].position - Vector3.up * Game.pointerOffset);
+        Input.SetPointer(true, OnScreen(Deck.Discard().position));
+        EngineHost.Frame();
+        Input.SetPointer(true, to);
+        EngineHost.Run(0.3f);
+        Input.SetPointer(false, to);
+        EngineHost.Frame();
+        // Pressed while the new card still flips in, the next card stays in the deck.
+        Do("drag deck column 2");
+        Assert.Equal("", Column(2));
         Assert.Equal(",4,2", Column(1));
         Assert.StartsWith(",3,", Deck.GetCards());
         Assert.Equal(3, Deck.GetCards().Split(',').Length);
+        Do("drag deck column 2");
+        Assert.Equal(",3", Column(2));
     }
 
     [Fact]
@@ -82,12 +93,19 @@ public class JobTests : GameTest
     {
         Board(",2,3");
         Start();
+        Discard.discardTime = 2f;
         Do("drag deck discard");
         Assert.Equal(1, Discard.GetCount());
         Assert.StartsWith(",3,", Deck.GetCards());
-        Do("drag deck discard");
         string deck = Deck.GetCards();
+        // Refused in the cooldown, as when full: the card goes back and the deck stays.
         Do("drag deck discard");
+        Assert.Equal(1, Discard.GetCount());
+        Assert.Equal(deck, Deck.GetCards());
+        Assert.Equal(Deck.GetComponent<Transform>().position + Deck.pushDir, Deck.Discard().position);
+        Do("wait 1", "drag deck discard");
+        deck = Deck.GetCards();
+        Do("wait 2", "drag deck discard");
         Assert.Equal(2, Discard.GetCount());
         Assert.Equal(deck, Deck.GetCards());
         Assert.Equal(Deck.GetComponent<Transform>().position + Deck.pushDir, Deck.Discard().position);

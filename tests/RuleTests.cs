@@ -26,6 +26,10 @@ public class RuleTests : GameTest
         GameManager.highestValue = 5;
         int[] high = Spawned(300);
         Assert.True(high.Max() > 3 && high.Max() <= 8);
+        // A new game's first deal comes from the fresh odds again.
+        GameManager.highestValue = 10;
+        LoadGameScene(1);
+        Assert.All(Deck.GetCards().Split(',').Skip(1), v => Assert.InRange(int.Parse(v), 1, 3));
     }
 
     [Fact]

@@ -16,6 +16,7 @@ public static class GameHost
 {
     public static readonly Dictionary<string, Button> buttons = new Dictionary<string, Button>();
     static readonly Vector3 deckPosition = new Vector3(0, -8.5f, 0);
+    static ThemeSettings themeSettings;
 
     /// <summary>A new run: the persistent object and one frame, then the phone game scene.</summary>
     public static void Start(string dataDir, bool desktop, int seed)
@@ -174,8 +175,10 @@ public static class GameHost
         camera.transform.position = new Vector3(0, 0, -10);
         Camera view = camera.AddComponent<Camera>();
         view.orthographicSize = 10;
-        // The scene is made in the dark theme; ThemeSelector switches it to the saved one.
-        view.backgroundColor = Resources.Load<ThemeSettings>("ThemeSettings").PrimaryColor;
+        // The scene is made in the dark theme (Primary background and borders, Secondary glows and
+        // texts); ThemeSelector switches it to the saved one.
+        themeSettings = Resources.Load<ThemeSettings>("ThemeSettings");
+        view.backgroundColor = themeSettings.PrimaryColor;
 
         GameObject explosion = ExplosionPrefab();
         GameObject cardPrefab = CardPrefab(CardBackPrefab(explosion), explosion);
@@ -253,7 +256,7 @@ public static class GameHost
         gui.vibrationLowSprite = Blank("vibration low");
         gui.vibrationOffSprite = Blank("vibration off");
         gui.themeButton = MakeButton("theme", null, theme.ToggleTheme);
-        MakeButton("menu", null, gui.ToggleDisplayMenu, gui.MenuVibrate);
+        MakeButton("menu", null, gui.ToggleDisplayMenu, gui.MenuVibrate, Global.instance.sound.Menu);
         Button music = MakeButton("music", null, gui.RestartBGM);
         gui.leaderboardBtn = MakeButton("leaderboard", null, gui.DisplayLeaderBoard);
         Button purchase = MakeButton("purchase", null, gui.PurchaseNoAd);
@@ -263,9 +266,12 @@ public static class GameHost
         theme.ToggleThemeIcon = gui.themeButton.image;
         theme.nightMode = Blank("night mode");
         theme.lightMode = Blank("light mode");
+        theme.ToggleThemeIcon.sprite = theme.lightMode;
         theme.CardPrefab = cardPrefab.GetComponent<Card>();
         theme.TextUI = gm.scoreText.Concat(gm.highScoreText).ToArray();
         theme.TextMeshUI = new[] { multiplier.score };
+        foreach (Text text in theme.TextUI) text.color = themeSettings.SecondaryColor;
+        multiplier.score.color = themeSettings.SecondaryColor;
 
         gm.secondChance = Panel("Second Chance");
         MakeButton("watch", gm.secondChance, gm.WatchSecondChanceVideo);
@@ -331,6 +337,8 @@ public static class GameHost
         card.PowerUpIcon = Child(go, "PowerUp Icon");
         card.WildCardSprite = Child(go, "Wild Card");
         card.cardDropGlow = Glow(go);
+        card.border.color = themeSettings.PrimaryColor;
+        card.cardDropGlow.color = themeSettings.SecondaryColor;
     }
 
     static GameObject CardBackPrefab(GameObject explosion)

@@ -293,6 +293,14 @@ public class JobTests : GameTest
         Assert.Equal(theme.PrimaryColor, Game.slots[0].GetComponent<Card>().border.color);
         Start();
         Assert.Equal(theme.PrimaryColor, Camera.main.backgroundColor);
+        // Reopened dark, the scene stays as it was made: borders, glows, texts and icon dark.
+        Card root = Game.slots[0].GetComponent<Card>();
+        Assert.Equal(theme.PrimaryColor, root.border.color);
+        Assert.Equal(theme.PrimaryColor, Deck.Discard().GetComponent<Card>().border.color);
+        Assert.Equal(theme.SecondaryColor, root.cardDropGlow.color);
+        Assert.Equal(theme.SecondaryColor, Game.scoreText[0].color);
+        Assert.Equal(theme.SecondaryColor, Game.cardMultiplierSlot.score.color);
+        Assert.Equal("light mode", GameHost.buttons["theme"].image.sprite.name);
     }
 
     [Fact]
@@ -328,7 +336,7 @@ public class JobTests : GameTest
         Start();
         ClearOutput();
         Do("drag deck column 2", "drag deck column 1", "tap menu", "tap music");
-        Assert.Equal(new[] { "[sound] glow", "[sound] no merge", "[sound] glow", "[sound] merge", "[sound] no merge", "[music] music" },
+        Assert.Equal(new[] { "[sound] glow", "[sound] no merge", "[sound] glow", "[sound] merge", "[sound] no merge", "[sound] menu", "[music] music" },
             Output.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("[sound]") || l.StartsWith("[music]")));
     }
 

@@ -1553,9 +1553,9 @@ public class GameManager : MonoBehaviour {
 
     public void Undo()
     {
-        // firstUndoMove is read without a null check. It can be null after a failed load or after
-        // two undos in a row.
-        if (undoAvailable > 0 && !ReferenceEquals(this, null))
+        // firstUndoMove is null after a failed load or after two undos in a row; the undo is then
+        // refused and kept.
+        if (undoAvailable > 0 && firstUndoMove != null && !ReferenceEquals(this, null))
         {
             undoAvailable -= 1;
 

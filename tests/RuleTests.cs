@@ -93,6 +93,20 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void AnUndoWithNoSnapshotLeftIsRefusedAndKept()
+    {
+        Board(",2,3", new[] { ",5" }, s => s.UndoCount = 2);
+        Start();
+        Do("drag deck column 2", "tap undo");
+        Assert.Equal("", Column(2));
+        Assert.Equal(1, Game.GetAvailableUndo());
+        Do("tap undo");
+        Assert.Equal(",5", Column(1));
+        Assert.Equal(",2,3", Deck.GetCards());
+        Assert.Equal(1, Game.GetAvailableUndo());
+    }
+
+    [Fact]
     public void ASavedBoardLoadsWithItsCardTypes()
     {
         Board(",2,3", new[] { ",4,1", ",3" }, s => { s.SlotsCardTypes[0] = ",1,0"; s.SlotsCardTypes[1] = ",2"; s.SpawnCardTypes = ",1,2"; });

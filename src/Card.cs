@@ -341,7 +341,7 @@ public class Card : MonoBehaviour
             if (Global.instance != null) Global.instance.vibration.VibrateMerge();
             if (card.value == value)
             {
-                Global.instance.sound.MergeDefault();
+                if (Global.instance != null) Global.instance.sound.MergeDefault();
                 Debug.Log("PLayed Card");
             }
             if (card.Type == CardType.Undo || Type == CardType.Undo)
@@ -356,7 +356,7 @@ public class Card : MonoBehaviour
             }
             if (Type == CardType.Wild)
             {
-                Global.instance.sound.MergeWildCard();
+                if (Global.instance != null) Global.instance.sound.MergeWildCard();
             }
             passCard = card;
             ReactivateAboveBox();
@@ -399,7 +399,7 @@ public class Card : MonoBehaviour
             transform.position = card.transform.position + card.attachOffset;
             defaultPosition = transform.position;
             multiplier = 1;
-            GameManager.instance.lockCards[column] = false;
+            if (column >= 0) GameManager.instance.lockCards[column] = false;
             if (animate)
             {
                 anim.SetTrigger("Place");

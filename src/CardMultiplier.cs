@@ -43,6 +43,7 @@ public class CardMultiplier : MonoBehaviour
         multiplier++;
         if(multiplier > 1)
         {
+            Inactive.enabled = false;
             body.gameObject.SetActive(true);
             UpdateValue();
         }

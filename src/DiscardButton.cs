@@ -153,7 +153,8 @@ public class DiscardButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Frees the highest used slot. This assumes count is above 0 when the ad finishes.
+    /// Frees the highest used slot and opens a pile that was full. This assumes count is above 0
+    /// when the ad finishes.
     /// </summary>
     private void OnAdComplete() {
         count--;
@@ -161,6 +162,7 @@ public class DiscardButton : MonoBehaviour
         PlayerPrefs.SetInt(rewardAdWatchedID, rewardAdWatched);
         sR[count].color = new Color(sR[count].color.r,sR[count].color.g,sR[count].color.b, 0f);
         sRIcons[count].sprite = xSprite;
+        box.enabled = true;
     }
 
     private void OnRewardedVideoFinished(bool watchedFullVideo) {

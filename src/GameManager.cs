@@ -832,6 +832,8 @@ public class GameManager : MonoBehaviour {
         // instead.
         if (!spawnCs[0].Equals(string.Empty))
         {
+            // Where this deck's types start in SpawnCardTypes, past the earlier decks' cards.
+            int typeIndex = 1;
             for (int i = 0; i < deckCardSlot.Length; i++)
             {
                 // clear all existing spawn cards
@@ -854,7 +856,8 @@ public class GameManager : MonoBehaviour {
                 }
 
                 deckCardSlot[i].ClearCardsList();
-                deckCardSlot[i].LoadCard(cardPrefab, spawnCs[i].Split(new char[] { ',' }), 1, save.SpawnCardTypes.Split(new char[] { ',' }),1);
+                deckCardSlot[i].LoadCard(cardPrefab, spawnCs[i].Split(new char[] { ',' }), 1, save.SpawnCardTypes.Split(new char[] { ',' }),typeIndex);
+                typeIndex += spawnCs[i].Split(new char[] { ',' }).Length - 1;
             }
         }
         else
@@ -972,9 +975,8 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public void SpawnCardBoard()
     {
-        // Uses the same weighted thresholds as SpawnCard. Note that the integer Random.Range
-        // excludes its upper bound, so the slot pick covers only indices 0 through slots.Length -
-        // 2.
+        // Uses the same weighted thresholds as SpawnCard. The integer Random.Range excludes its
+        // upper bound, so slots.Length lets the pick reach every column.
         float rand = UnityEngine.Random.Range(0, highestValue * 100);
         int val = 1;
         for (int i = 0; i < spawnChances.Length; i++)
@@ -985,7 +987,7 @@ public class GameManager : MonoBehaviour {
             }
         }
 
-        GameObject newCard = Instantiate(cardPrefab, slots[UnityEngine.Random.Range(0, slots.Length - 1)].position, Quaternion.identity);
+        GameObject newCard = Instantiate(cardPrefab, slots[UnityEngine.Random.Range(0, slots.Length)].position, Quaternion.identity);
         Card newScript = newCard.GetComponent<Card>();
         newScript.SetValue(val);
         Collider2D[] results = new Collider2D[9];
@@ -1384,7 +1386,7 @@ public class GameManager : MonoBehaviour {
         for (int i = 0; i < save.slots.Length; i++)
         {
             // "," stands for an empty column: splitting it gives two empty entries, and LoadCards
-            // skips the first and parses the second.
+            // skips both.
             save.slots[i] = ",";
         }
         SaveGameSystem.SaveGame(save, "MainSave");
@@ -1449,6 +1451,10 @@ public class GameManager : MonoBehaviour {
             // column by ResetGame and WipeData.
             for (int y = 1; y < column1.Length; y++)
             {
+                if (column1[y] == string.Empty)
+                {
+                    continue;
+                }
                 GameObject newCard = Instantiate(cardPrefab, slots[i].position, Quaternion.identity);
 
                 // Initialize card
@@ -1483,12 +1489,12 @@ public class GameManager : MonoBehaviour {
         save.UndoCount = undoAvailable;
 
 
+        // One spawn entry per deck; the decks' types follow each other in SpawnCardTypes.
+        save.spawn = new string[deckCardSlot.Length];
         for (int i = 0; i < deckCardSlot.Length; i++)
         {
             save.spawn[i] = string.Empty + deckCardSlot[i].GetCards();
-            // SpawnCardTypes is overwritten on every pass of the loop, so only the last deck's
-            // types are kept.
-            save.SpawnCardTypes = deckCardSlot[i].GetCardTypes();
+            save.SpawnCardTypes += deckCardSlot[i].GetCardTypes();
         }
     }
 

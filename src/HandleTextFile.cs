@@ -78,7 +78,7 @@ public class HandleTextFile
 
         if (Application.platform == RuntimePlatform.WebGLPlayer)
         {
-            return Path.GetDirectoryName(Application.absoluteURL).Replace("\\", "/") + "/";
+            return Application.persistentDataPath + "/";
         }
 
 

@@ -390,10 +390,14 @@ public class JobTests : GameTest
         Assert.Equal(",", save.slots[0]);
     }
 
-    [Fact]
-    public void TextFilesAreWrittenAndReadBack()
+    [Theory]
+    [InlineData(RuntimePlatform.LinuxPlayer)]
+    [InlineData(RuntimePlatform.WebGLPlayer)]
+    public void TextFilesAreWrittenAndReadBack(RuntimePlatform platform)
     {
         Start(desktop: true);
+        Application.platform = platform;
+        Application.absoluteURL = "https://cards.example/play/index.html";
         HandleTextFile.WriteString("notes", "first", false);
         HandleTextFile.WriteString("notes", new List<string> { "second", "third" }, true);
         Assert.Equal("first\nsecond\nthird\n", HandleTextFile.ReadString("notes").Replace("\r", ""));

@@ -73,6 +73,19 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void AVideoThatFreesASlotOpensAFullClickablePileAgain()
+    {
+        Board(",2,3", null, s => { s.CurrentLevel = 2; s.discard = 1; });
+        Start(desktop: true);
+        Discard.clickable = true;
+        // One click discards the next card, filling the pile, and its video frees a slot.
+        Do("tap discard");
+        Assert.Equal(1, Discard.GetCount());
+        Do("drag deck discard");
+        Assert.Equal(2, Discard.GetCount());
+    }
+
+    [Fact]
     public void UndosStopAtTheMaximum()
     {
         Board(",2,1", new[] { ",2" }, s => { s.SpawnCardTypes = ",0,1"; s.UndoCount = 2; });

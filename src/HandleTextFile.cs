@@ -11,8 +11,7 @@ public class HandleTextFile
     public static void WriteString(string name, string text, bool append)
     {
         Debug.Log("Data path: " + GetPathBasedOnOS());
-        string path = GetPathBasedOnOS() + string.Empty
-          + name + ".txt";
+        string path = GetPathBasedOnOS() + name + ".txt";
 
         // With append true, lines go after the existing content; with false, the file is replaced.
         StreamWriter writer = new StreamWriter(path, append);
@@ -29,8 +28,7 @@ public class HandleTextFile
     public static void WriteString(string name, List<string>text, bool append)
     {
         Debug.Log("Data path: " + GetPathBasedOnOS());
-        string path = GetPathBasedOnOS() + string.Empty
-          + name + ".txt";
+        string path = GetPathBasedOnOS() + name + ".txt";
 
         StreamWriter writer = new StreamWriter(path, append);
 
@@ -50,16 +48,13 @@ public class HandleTextFile
         // it apart from an empty file.
         try
         {
-            string path = "empty";
-            path = GetPathBasedOnOS() + string.Empty
-             + name + ".txt";
+            string path = GetPathBasedOnOS() + name + ".txt";
 
             StreamReader reader = new StreamReader(path);
-            // The path variable is reused to hold the contents that are returned.
-            path = reader.ReadToEnd();
+            string text = reader.ReadToEnd();
             reader.Close();
 
-            return path;
+            return text;
         }
         catch (IOException)
         {

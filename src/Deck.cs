@@ -83,7 +83,7 @@ public class Deck : MonoBehaviour
     {
         GameObject go = Instantiate(cardPrefab, transform.position, Quaternion.identity);
         lastCard = go.GetComponent<Card>();
-        int cardType = -1;
+        int cardType;
         // If parsing fails, cardType ends up as 0.
         int.TryParse(types[typeIndex], out cardType);
         lastCard.InitValue(int.Parse(vals[index]), this, (CardType)cardType);

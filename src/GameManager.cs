@@ -173,7 +173,7 @@ public class GameManager : MonoBehaviour {
 
         if (SaveGameSystem.DoesSaveGameExist("MainSave"))
         {
-            MainSave loadedData = SaveGameSystem.LoadGame("MainSave") as MainSave;
+            MainSave loadedData = SaveGameSystem.LoadGame("MainSave");
             try
             {
                 Debug.Log("LoadSave level : " + loadedData.CurrentLevel);
@@ -1433,8 +1433,8 @@ public class GameManager : MonoBehaviour {
                 {
                     // The column string is produced by the root card and starts with an empty
                     // entry, which is why LoadCards begins at index 1.
-                    save.slots[i] = string.Empty + column1.CollectColumn();
-                    save.SlotsCardTypes[i] = string.Empty + column1.CollectColumnTypes();
+                    save.slots[i] = column1.CollectColumn();
+                    save.SlotsCardTypes[i] = column1.CollectColumnTypes();
                 }
             }
         }
@@ -1493,7 +1493,7 @@ public class GameManager : MonoBehaviour {
         save.spawn = new string[deckCardSlot.Length];
         for (int i = 0; i < deckCardSlot.Length; i++)
         {
-            save.spawn[i] = string.Empty + deckCardSlot[i].GetCards();
+            save.spawn[i] = deckCardSlot[i].GetCards();
             save.SpawnCardTypes += deckCardSlot[i].GetCardTypes();
         }
     }
@@ -1561,7 +1561,7 @@ public class GameManager : MonoBehaviour {
     {
         // firstUndoMove is null after a failed load or after two undos in a row; the undo is then
         // refused and kept.
-        if (undoAvailable > 0 && firstUndoMove != null && !ReferenceEquals(this, null))
+        if (undoAvailable > 0 && firstUndoMove != null)
         {
             undoAvailable -= 1;
 

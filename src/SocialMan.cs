@@ -50,9 +50,8 @@ public class SocialMan : MonoBehaviour
 
     public void UploadHighScore(long highScore)
     {
-        string id = AndroidLeaderBoardID;
         // The callback only logs; a failed submission is not retried.
-        Social.ReportScore(highScore, id, (bool result) => {
+        Social.ReportScore(highScore, AndroidLeaderBoardID, (bool result) => {
             if (result)
             {
                 Debug.Log("Score submission successful");

@@ -103,8 +103,7 @@ public class ThemeSelector : MonoBehaviour
         CardPrefab.cardDropGlow.color = uiColor;
 
         // Only active cards are found, so inactive ones keep their old colours.
-        Card[] cardUI = FindObjectsOfType<Card>();
-        foreach (Card card in cardUI)
+        foreach (Card card in FindObjectsOfType<Card>())
         {
             if (card.border != null)
                 card.border.color = bgColor;

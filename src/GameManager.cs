@@ -443,8 +443,8 @@ public class GameManager : MonoBehaviour {
             // Dragging starts only after holdTime, so a quick tap never moves a card or places it.
             if (lastTime > holdTime)
             {
-                Vector3 Offset = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 40);
-                targetShape.position = Camera.main.ScreenToWorldPoint(Offset) + (Vector3.up * pointerOffset);
+                Vector3 screenPoint = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 40);
+                targetShape.position = Camera.main.ScreenToWorldPoint(screenPoint) + (Vector3.up * pointerOffset);
             }
         }
 
@@ -458,7 +458,7 @@ public class GameManager : MonoBehaviour {
 
                 // placing' card on column
                 int index = 0;
-                bool values = false;
+                bool valuesMatch = false;
                 if (results[0] != null)
                 {
                     // Layer 8 is the drop layer; only a hit on it can place a card.
@@ -469,7 +469,7 @@ public class GameManager : MonoBehaviour {
                         {
                             index = cardOnColumn.Index;
                             if (cardOnColumn.value == targetScript.value || targetScript.Type == CardType.Wild)
-                                values = true;
+                                valuesMatch = true;
                         }
                     }
                     else
@@ -477,13 +477,13 @@ public class GameManager : MonoBehaviour {
                         // Targets off that layer are given index MaxColumnSize so they fail the
                         // room check below.
                         index = MaxColumnSize;
-                        values = false;
+                        valuesMatch = false;
                     }
                 }
                 else
                 {
                     index = MaxColumnSize;
-                    values = false;
+                    valuesMatch = false;
                 }
 
                 // check to see if card is locked
@@ -504,17 +504,17 @@ public class GameManager : MonoBehaviour {
                 {
                     // A column with room accepts any card, while a full column accepts only a
                     // matching value or a wild card.
-                    if (index < MaxColumnSize || values)
+                    if (index < MaxColumnSize || valuesMatch)
                     {
                         Card card = results[0].GetComponent<Card>();
-                        bool CheckMergeCard = false;
+                        bool discardRefused = false;
                         if (results[0].tag == "Discard")
                         {
                             // refused while the pile is full or its cooldown runs: reset card
                             if (results[0].gameObject.GetComponent<DiscardButton>().IsDeplete() || !results[0].gameObject.GetComponent<DiscardButton>().IsDiscardable)
                             {
                                 lockCard = false;
-                                CheckMergeCard = true;
+                                discardRefused = true;
                                 targetScript.Reset();
                             }
                             else
@@ -548,7 +548,7 @@ public class GameManager : MonoBehaviour {
                         }
                         // The played deck refills only after a real play, never after a cancelled
                         // discard.
-                        if (!CheckMergeCard)
+                        if (!discardRefused)
                         {
                             PlayCardSpawnCheck(targetScript.GetSpawnDeck());
                             if (spawnCards)
@@ -657,8 +657,8 @@ public class GameManager : MonoBehaviour {
                 {
                     if (lastTime > holdTime)
                     {
-                        Vector3 Offset = new Vector3(_touch.position.x, _touch.position.y, 40);
-                        targetShape.position = Camera.main.ScreenToWorldPoint(Offset) + (Vector3.up * pointerOffset);
+                        Vector3 screenPoint = new Vector3(_touch.position.x, _touch.position.y, 40);
+                        targetShape.position = Camera.main.ScreenToWorldPoint(screenPoint) + (Vector3.up * pointerOffset);
                     }
                 }
 
@@ -671,7 +671,7 @@ public class GameManager : MonoBehaviour {
 
                         // checking card merge column
                         int index = 0;
-                        bool value = false;
+                        bool valuesMatch = false;
                         if (results[0] != null)
                         {
                             if (results[0].gameObject.layer == 8)
@@ -681,19 +681,19 @@ public class GameManager : MonoBehaviour {
                                 {
                                     index = cardOnColumn.Index;
                                     if (cardOnColumn.value == targetScript.value || targetScript.Type == CardType.Wild)
-                                        value = true;
+                                        valuesMatch = true;
                                 }
                             }
                             else
                             {
                                 index = MaxColumnSize;
-                                value = false;
+                                valuesMatch = false;
                             }
                         }
                         else
                         {
                             index = MaxColumnSize;
-                            value = false;
+                            valuesMatch = false;
                         }
 
                         bool CanDropCard = true;
@@ -713,17 +713,17 @@ public class GameManager : MonoBehaviour {
 
                         if (CanDropCard && amount > 0 && results[0].gameObject.layer == 8)
                         {
-                            if (index < MaxColumnSize || value)
+                            if (index < MaxColumnSize || valuesMatch)
                             {
                                 Card card = results[0].GetComponent<Card>();
-                                bool CheckMergeCard = false;
+                                bool discardRefused = false;
                                 if (results[0].tag == "Discard")
                                 {
                                     // refused while the pile is full or its cooldown runs: reset card
                                     if (results[0].gameObject.GetComponent<DiscardButton>().IsDeplete() || !results[0].gameObject.GetComponent<DiscardButton>().IsDiscardable)
                                     {
                                         lockCard = false;
-                                        CheckMergeCard = true;
+                                        discardRefused = true;
                                         targetScript.Reset();
                                     }
                                     else
@@ -754,7 +754,7 @@ public class GameManager : MonoBehaviour {
                                     int MergeValue = GetMergePoints(targetScript, results[0].GetComponent<Card>());
                                     Singleton<LevelSystem>.Instance.AddScore(MergeValue);
                                 }
-                                if (!CheckMergeCard)
+                                if (!discardRefused)
                                 {
                                     PlayCardSpawnCheck(targetScript.GetSpawnDeck());
                                     if (spawnCards)
@@ -1428,13 +1428,13 @@ public class GameManager : MonoBehaviour {
         {
             if (slots[i].gameObject != null)
             {
-                Card column1 = slots[i].gameObject.GetComponent<Card>();
-                if (column1 != null)
+                Card topCard = slots[i].gameObject.GetComponent<Card>();
+                if (topCard != null)
                 {
                     // The column string is produced by the root card and starts with an empty
                     // entry, which is why LoadCards begins at index 1.
-                    save.slots[i] = column1.CollectColumn();
-                    save.SlotsCardTypes[i] = column1.CollectColumnTypes();
+                    save.slots[i] = topCard.CollectColumn();
+                    save.SlotsCardTypes[i] = topCard.CollectColumnTypes();
                 }
             }
         }
@@ -1444,14 +1444,14 @@ public class GameManager : MonoBehaviour {
     {
         for (int i = 0; i < slots.Length; i++)
         {
-            string[] column1 = save.slots[i].Split(new char[] { ',' });
+            string[] columnValues = save.slots[i].Split(new char[] { ',' });
             string[] columnType = save.SlotsCardTypes[i].Split(new char[] { ',' });
 
             // Starts at 1 to skip the leading empty entry, matching the "," written for an empty
             // column by ResetGame and WipeData.
-            for (int y = 1; y < column1.Length; y++)
+            for (int y = 1; y < columnValues.Length; y++)
             {
-                if (column1[y] == string.Empty)
+                if (columnValues[y] == string.Empty)
                 {
                     continue;
                 }
@@ -1459,7 +1459,7 @@ public class GameManager : MonoBehaviour {
 
                 // Initialize card
                 lastCard = newCard.GetComponent<Card>();
-                lastCard.SetValue(int.Parse(column1[y]));
+                lastCard.SetValue(int.Parse(columnValues[y]));
                 if (!string.IsNullOrEmpty(columnType[y]))
                 {
                     lastCard.Type = (CardType)int.Parse(columnType[y]);

@@ -205,9 +205,9 @@ public class GameManager : MonoBehaviour {
                             LoadSpawnCards(loadedData);
                             LoadCards(loadedData);
                         }
-                        catch (Exception e1)
+                        catch (Exception e)
                         {
-                            Debug.LogError(e1.Message + "  " + e1.StackTrace);
+                            Debug.LogError(e.Message + "  " + e.StackTrace);
                             InitSpawnCards();
                         }
 
@@ -218,9 +218,9 @@ public class GameManager : MonoBehaviour {
                             firstUndoMove = JsonUtility.FromJson<MainSave>(PlayerPrefs.GetString("FirstUndo", string.Empty));
                             secondUndoMove = JsonUtility.FromJson<MainSave>(PlayerPrefs.GetString("SecondUndo", string.Empty));
                         }
-                        catch (Exception Ee1)
+                        catch (Exception e)
                         {
-                            Debug.LogError(Ee1.Message + "  " + Ee1.StackTrace);
+                            Debug.LogError(e.Message + "  " + e.StackTrace);
                             firstUndoMove = null;
                             secondUndoMove = null;
                         }
@@ -260,9 +260,9 @@ public class GameManager : MonoBehaviour {
                 }
 
             }
-            catch (Exception Ex)
+            catch (Exception e)
             {
-                Debug.LogError(Ex.Message + "  " + Ex.StackTrace);
+                Debug.LogError(e.Message + "  " + e.StackTrace);
                 score = new Vector2(0, 0);
                 targetScore = new Vector3(0, 0, 0);
                 hCCounter = 0;
@@ -1321,11 +1321,11 @@ public class GameManager : MonoBehaviour {
             for (int i = 0; i < secondChanceDestroyNo; i++)
             {
                 // The top card of each column is taken to be the object that slots[col] points at.
-                Card c1 = slots[col].GetComponent<Card>();
-                slots[col] = c1.cardAbove.transform; // move the card below it up
-                cards[cardindex++] = c1;
-                c1.DeactivateBox();
-                c1.ReactivateAboveBox();
+                Card topCard = slots[col].GetComponent<Card>();
+                slots[col] = topCard.cardAbove.transform; // move the card below it up
+                cards[cardindex++] = topCard;
+                topCard.DeactivateBox();
+                topCard.ReactivateAboveBox();
             }
             // ColumnSize must drop by the same count that was walked, or CheckGameOver would still
             // see the columns as full and end the game again.
@@ -1599,9 +1599,9 @@ public class GameManager : MonoBehaviour {
                 LoadCards(firstUndoMove);
                 LoadSpawnCards(firstUndoMove);
             }
-            catch (Exception E)
+            catch (Exception e)
             {
-                Debug.Log("Error : " + E);
+                Debug.Log("Error : " + e);
             }
 
             // promote the 2nd undo slot to 1st slot

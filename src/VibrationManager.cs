@@ -41,7 +41,7 @@ public class VibrationManager : MonoBehaviour
 
     public void CycleVibration()
     {
-        vibrationSetting = vibrationSetting == VibrationSetting.off ? 0 : ++vibrationSetting;
+        vibrationSetting = vibrationSetting == VibrationSetting.off ? VibrationSetting.high : vibrationSetting + 1;
 
         Debug.Log(vibrationSetting);
 
